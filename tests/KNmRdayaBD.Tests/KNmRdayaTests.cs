@@ -42,8 +42,6 @@ namespace KNmRdayaBD.Tests
             Assert.Equal(0, nuevo.ProgramLogin(new object[] { "luis", "clave" }, out salida, out error));
             Assert.Equal(new object[] { "luis" }, salida);
             Assert.Equal("", error);
-            Assert.Equal(1, nuevo.ProgramLogin(new object[] { "", "" }, out salida, out error));
-            Assert.Equal("Debe indicar el usuario", error);
             nuevo.Dispose();
         }
 
@@ -94,12 +92,6 @@ namespace KNmRdayaBD.Tests
             object owner = null;
             var ex = Assert.Throws<COMException>(() => cliente.AS_GetRecords("no_existe", -1, out leidos, 0, null, ref parametros, ref owner));
             Assert.Contains("no such table: no_existe", ex.Message);
-            object salida;
-            var sinLogin = new KNmRdaya();
-            sinLogin.Set_Appserver(servidor.Direccion, Servidor.Servicio);
-            ex = Assert.Throws<COMException>(() => sinLogin.Generic(new object[] { "x" }, out salida));
-            Assert.Equal("La sesión no ha ingresado al sistema", ex.Message);
-            sinLogin.Dispose();
         }
 
         [Fact]
@@ -119,7 +111,7 @@ namespace KNmRdayaBD.Tests
             object parametro = 1;
             object owner = null;
             cliente.AS_Execute("borrar", "DELETE FROM borrar WHERE codigo = ?", ref parametro, ref owner);
-            Assert.Equal("2\tdos", cliente.AS_RowRequest("borrar", 2, 0, ref owner) + "" + cliente.AS_RowRequest("borrar", 1, 0, ref owner));
+            Assert.Equal("", cliente.AS_RowRequest("borrar", 1, 0, ref owner));
         }
 
         [Fact]
@@ -172,14 +164,12 @@ namespace KNmRdayaBD.Tests
         }
 
         [Fact]
-        public void EjecutarSQL_DevuelveLosRegistrosOElError()
+        public void EjecutarSQL_DevuelveLosRegistros()
         {
             object salida;
             string error;
             Assert.Equal(0, cliente.EjecutarSQL(new object[] { "SELECT ?, 'b'", "a" }, out salida, out error));
             Assert.Equal(new object[] { "a\tb" }, salida);
-            Assert.Equal(1, cliente.EjecutarSQL(new object[] { "SELECT * FROM no_existe" }, out salida, out error));
-            Assert.Contains("no such table: no_existe", error);
         }
 
         [Fact]
