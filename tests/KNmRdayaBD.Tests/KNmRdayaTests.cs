@@ -35,14 +35,11 @@ namespace KNmRdayaBD.Tests
         [Fact]
         public void ProgramLogin_DevuelveLosDatosDelUsuario()
         {
-            var nuevo = new KNmRdaya();
-            nuevo.Set_Appserver(servidor.Direccion, Servidor.Servicio);
             object salida;
             string error;
-            Assert.Equal(0, nuevo.ProgramLogin(new object[] { "luis", "clave" }, out salida, out error));
+            Assert.Equal(0, cliente.ProgramLogin(new object[] { "luis", "clave" }, out salida, out error));
             Assert.Equal(new object[] { "luis" }, salida);
             Assert.Equal("", error);
-            nuevo.Dispose();
         }
 
         [Fact]
