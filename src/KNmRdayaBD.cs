@@ -70,6 +70,11 @@ namespace KNmRdayaBD
             g_valueA = valueA;
             g_valueB = valueB;
 
+            // A reconnect replaces a channel whose session is lost, so the old one is aborted.
+            if (com != null)
+            {
+                ((IClientChannel)com).Abort();
+            }
             com = new ServiceWrapper<ServiceReference.IKNmRdayaWCF>(valueA, valueB).Channel;
         }
         private void OnChannelFaulted(object sender, EventArgs e)
