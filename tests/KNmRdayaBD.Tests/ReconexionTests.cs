@@ -3,7 +3,7 @@ using Xunit;
 namespace KNmRdayaBD.Tests
 {
     /// <summary>
-    /// Each test closes a host of its own, so that tests running side by side keep theirs.
+    /// Each test closes a host of its own, so that the shared host of the other tests stays open.
     /// </summary>
     public class ReconexionTests
     {

@@ -4,6 +4,10 @@ using System.Net.Sockets;
 using System.ServiceModel;
 using AppServer;
 using KNmRdayaBD;
+using Xunit;
+// Mono reads the ServiceModel configuration without a lock the first time a host or channel is
+// made, so test classes that start theirs side by side can fail; they run one after another.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 namespace KNmRdayaBD.Tests
 {
     /// <summary>
