@@ -13,7 +13,7 @@ namespace KNmRdayaBD
     public interface IAppServerBridge
     {
         #region Functions
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string serverAddress, string serviceName);
         int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError);
         int Generic(object pDataIN, out object pDataOUT); 
         DateTime BuscarFechaServidor();
@@ -36,8 +36,8 @@ namespace KNmRdayaBD
         private object g_data_in;
         private object g_data_out;
         private string g_Txterror;
-        private string g_valueA;
-        private string g_valueB;
+        private string g_serverAddress;
+        private string g_serviceName;
 
         /// <summary>
         /// COM activation through the ProgId needs a public parameterless constructor.
@@ -55,7 +55,7 @@ namespace KNmRdayaBD
         /// </summary>
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_serverAddress, g_serviceName);
             // A login result of 1 is treated as a rejection and surfaced with the server's error
             // text. ProgramLogin returns 0 on communication or timeout errors, so a failed
             // reconnect does not throw here; the retried call that follows is then what fails.
@@ -64,18 +64,18 @@ namespace KNmRdayaBD
                 throw new COMException(g_Txterror);
             }
         }
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string serverAddress, string serviceName)
         {
 
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_serverAddress = serverAddress;
+            g_serviceName = serviceName;
 
             // A reconnect replaces a channel whose session is lost, so the old one is aborted.
             if (com != null)
             {
                 ((IClientChannel)com).Abort();
             }
-            com = new ServiceWrapper<ServiceReference.IKNmRdayaWCF>(valueA, valueB).Channel;
+            com = new ServiceWrapper<ServiceReference.IKNmRdayaWCF>(serverAddress, serviceName).Channel;
         }
         private void OnChannelFaulted(object sender, EventArgs e)
         {

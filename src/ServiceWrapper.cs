@@ -2,15 +2,15 @@ using System.ServiceModel;
 namespace KactusDiscovery
 {
     /// <summary>
-    /// Opens a channel of contract T to the application server at net.tcp://{valueA}/{valueB}, where
-    /// valueA is the server's host:port and valueB the service's name. net.tcp gives the session
-    /// that the contract requires.
+    /// Opens a channel of contract T to the application server at net.tcp://{serverAddress}/{serviceName},
+    /// where serverAddress is the server's host:port. net.tcp gives the session that the contract
+    /// requires.
     /// </summary>
     public class ServiceWrapper<T>
     {
-        public ServiceWrapper(string valueA, string valueB)
+        public ServiceWrapper(string serverAddress, string serviceName)
         {
-            var factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None), new EndpointAddress("net.tcp://" + valueA + "/" + valueB));
+            var factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None), new EndpointAddress("net.tcp://" + serverAddress + "/" + serviceName));
             Channel = factory.CreateChannel();
         }
 
