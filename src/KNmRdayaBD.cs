@@ -134,7 +134,7 @@ namespace KNmRdayaBD
             }
             object[] arrParam;
             // -- se definen arr del param
-            if (Params is object[] && !(Params is DBNull))
+            if (Params is object[])
             {
                 arrParam = (object[])Params;
             }
@@ -484,8 +484,7 @@ namespace KNmRdayaBD
             try
             {
                 object[] pArrDataIN = (object[])pDataIN;
-                int hr = com.GenerarRMT(pArrDataIN);
-                return hr;
+                return com.GenerarRMT(pArrDataIN);
             }
             catch (FaultException ex)
             {
