@@ -2,9 +2,9 @@ using System.ServiceModel;
 namespace KactusDiscovery
 {
     /// <summary>
-    /// Opens a channel of contract T to the application server at net.tcp://{serverAddress}/{serviceName},
-    /// where serverAddress is the server's host:port. net.tcp gives the session that the contract
-    /// requires.
+    /// Opens a channel of contract T to the application server at
+    /// net.tcp://{serverAddress}/{serviceName}, where serverAddress is the server's host:port.
+    /// net.tcp gives the session that the contract requires.
     /// </summary>
     public class ServiceWrapper<T>
     {
